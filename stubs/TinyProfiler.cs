@@ -27,9 +27,9 @@ public static class TinyProfiler
         public void Dispose()
         {
             var milliseconds = Clock.ElapsedMilliseconds - start;
-            Bars.Add($"<rect x=\"{start}\" y=\"{20 * depth + 20}\" width=\"{milliseconds}\" height=\"18\" fill=\"#9cf\"/><text x=\"{start}\" y=\"{20 * depth + 34}\">{name} {milliseconds} ms</text>");
+            Bars.Add($"<g transform=\"translate({start} {20 * depth + 20})\"><rect width=\"{milliseconds}\" height=\"18\" fill=\"#9cf\"/><text y=\"14\">{name} {milliseconds} ms</text></g>");
             if (--_depth == 0 && _outputFile != null)
-                File.WriteAllText(_outputFile.ToString(), $"<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"{start + milliseconds + 200}\"><text y=\"15\">{SecurityElement.Escape(_title)}</text>{string.Concat(Bars)}</svg>");
+                File.WriteAllText(_outputFile.ToString(), $"<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"{milliseconds + 200}\" height=\"{20 * Bars.Count + 20}\"><text y=\"15\">{SecurityElement.Escape(_title)}</text>{string.Concat(Bars)}</svg>");
         }
     }
 }
