@@ -54,16 +54,16 @@ namespace il2cpp
             // C++ is generated.
             var builder = BuilderFor(IL2CPPOptions.Builder);
 
-            var converstionSW = new Stopwatch();
-            converstionSW.Start();
+            var conversionSW = new Stopwatch();
+            conversionSW.Start();
 
             using (TinyProfiler.Section("ConvertAssemblies"))
             {
                 AssemblyConverter.ConvertAssemblies(IL2CPPOptions.Assembly, cppOutputDirectory, IL2CPPOptions.AdditionalCpp);
             }
 
-            converstionSW.Stop();
-            Stats.ConversionMilliseconds = converstionSW.ElapsedMilliseconds;
+            conversionSW.Stop();
+            Stats.ConversionMilliseconds = conversionSW.ElapsedMilliseconds;
 
             if (CodeGenOptions.EnableStats)
                 Stats.WriteStats(Console.Out);
